@@ -71,13 +71,11 @@ namespace Card
                 if (isOK)
                 {
                     string outCardNo = GetCardNumber(cardNumber);
-                    // data is inserted without quotes here, unlike the other writers, so the
-                    // output is valid JSON only when the number is numeric.
-                    rValue = "{\"code\":" + "200" + ",\"data\":" + outCardNo + "}";
+                    rValue = "{\"code\":" + "200" + ",\"data\":\"" + outCardNo + "\"}";
                 }
                 else
                 {
-                    rValue = "{\"code\":" + "888" + ",\"data\":" + cardNumber + "}";
+                    rValue = "{\"code\":" + "888" + ",\"data\":\"" + cardNumber + "\"}";
                 }
             }
             else
@@ -138,7 +136,7 @@ namespace Card
 
                             if (outCard_Count > 10)
                             {
-                                rValue = "{\"code\":" + "200" + ",\"data\":" + outCardNo + "}";
+                                rValue = "{\"code\":" + "200" + ",\"data\":\"" + outCardNo + "\"}";
                                 return rValue;
                             }
                         }
@@ -151,7 +149,7 @@ namespace Card
                         }
                     }
                 }
-                rValue = "{\"code\":" + "200" + ",\"data\":" + outCardNo + "}";
+                rValue = "{\"code\":" + "200" + ",\"data\":\"" + outCardNo + "\"}";
             }
             return rValue;
         }
@@ -189,6 +187,8 @@ namespace Card
             string rValue = "";
             try
             {
+                // Making the instance opens the AX reader.
+                AxCard axCard = AxCard.Instance;
                 return rValue;
             }
             catch (Exception e)
@@ -207,6 +207,12 @@ namespace Card
         public bool closeAxAsync()
         {
             bool rValue = true;
+            // The next AXCardOpen makes a new instance, which opens the reader again.
+            if (AxCard.instance != null)
+            {
+                AxCard.instance.Close();
+                AxCard.instance = null;
+            }
 
             return rValue;
         }
@@ -432,6 +438,7 @@ namespace Card
         public bool closeEastCardAsync()
         {
             bool rValue = true;
+            EastCard.Instance.CloseCard();
 
             return rValue;
         }
