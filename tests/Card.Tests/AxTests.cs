@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using AxCardDealDemoDll.Dll;
 using AxCardDealDemoDll.View;
@@ -12,33 +13,33 @@ namespace Card.Tests
         private readonly Card card = new Card();
 
         [Fact]
-        public void WriteAxCardThenReadAxCardGivesTheNumberWithoutItsPadding()
+        public async Task WriteAxCardThenReadAxCardGivesTheNumberWithoutItsPadding()
         {
             StubCard.Put(1, 2, 3, 4);
-            Assert.Equal("", card.AXCardOpen().Result);
-            Assert.Equal("{\"code\":200,\"data\":\"1020\"}", card.WriteAxCard("001020").Result);
-            Assert.Equal("{\"cardNumber\":\"1020\"}", card.ReadAxCard("").Result);
+            Assert.Equal("", await card.AXCardOpen());
+            Assert.Equal("{\"code\":200,\"data\":\"1020\"}", await card.WriteAxCard("001020"));
+            Assert.Equal("{\"cardNumber\":\"1020\"}", await card.ReadAxCard(""));
 
             StubCard.Remove();
-            Assert.Equal("", card.ReadAxCard("").Result);
+            Assert.Equal("", await card.ReadAxCard(""));
         }
 
         [Fact]
-        public void AXCardCloseClosesTheReaderAndAXCardOpenOpensItAgain()
+        public async Task AXCardCloseClosesTheReaderAndAXCardOpenOpensItAgain()
         {
             StubCard.Put(1, 2, 3, 4);
-            card.AXCardOpen().Wait();
+            await card.AXCardOpen();
             AxCard opened = AxCard.instance;
             Assert.True(opened.Reader.IsOpen());
 
-            Assert.Equal(true, card.AXCardClose().Result);
+            Assert.Equal(true, await card.AXCardClose());
             Assert.False(opened.Reader.IsOpen());
             Assert.Null(AxCard.instance);
 
-            card.AXCardOpen().Wait();
+            await card.AXCardOpen();
             Assert.True(AxCard.instance.Reader.IsOpen());
-            card.WriteAxCard("77").Wait();
-            Assert.Equal("{\"cardNumber\":\"77\"}", card.ReadAxCard("").Result);
+            await card.WriteAxCard("77");
+            Assert.Equal("{\"cardNumber\":\"77\"}", await card.ReadAxCard(""));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Card.Tests
@@ -7,34 +8,34 @@ namespace Card.Tests
         private readonly Card card = new Card();
 
         [Fact]
-        public void ReadEastCardAnswersTheSerialInDecimal()
+        public async Task ReadEastCardAnswersTheSerialInDecimal()
         {
             StubCard.Put(1, 2, 0, 0);
-            card.WriteEastCard("1").Wait();
-            Assert.Equal("{\"cardNumber\":\"513\"}", card.ReadEastCard("").Result);
+            await card.WriteEastCard("1");
+            Assert.Equal("{\"cardNumber\":\"513\"}", await card.ReadEastCard(""));
 
             StubCard.Remove();
-            Assert.Equal("", card.ReadEastCard("").Result);
+            Assert.Equal("", await card.ReadEastCard(""));
         }
 
         [Fact]
-        public void WriteEastCardAnswersWithoutLeadingZeros()
+        public async Task WriteEastCardAnswersWithoutLeadingZeros()
         {
             StubCard.Put(1, 2, 0, 0);
-            Assert.Equal("{\"code\":200,\"data\":\"7020\"}", card.WriteEastCard("007020").Result);
+            Assert.Equal("{\"code\":200,\"data\":\"7020\"}", await card.WriteEastCard("007020"));
         }
 
         [Fact]
-        public void EastCardCloseClosesTheReaderUntilItIsOpenedAgain()
+        public async Task EastCardCloseClosesTheReaderUntilItIsOpenedAgain()
         {
             StubCard.Put(1, 2, 0, 0);
-            card.WriteEastCard("1").Wait();
+            await card.WriteEastCard("1");
 
-            Assert.Equal(true, card.EastCardClose().Result);
-            Assert.Equal("", card.ReadEastCard("").Result);
+            Assert.Equal(true, await card.EastCardClose());
+            Assert.Equal("", await card.ReadEastCard(""));
 
-            card.WriteEastCard("1").Wait();
-            Assert.Equal("{\"cardNumber\":\"513\"}", card.ReadEastCard("").Result);
+            await card.WriteEastCard("1");
+            Assert.Equal("{\"cardNumber\":\"513\"}", await card.ReadEastCard(""));
         }
     }
 }

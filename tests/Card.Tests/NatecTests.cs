@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Card.Tests
@@ -10,42 +11,42 @@ namespace Card.Tests
         private static readonly object[] Print = { "1001", "0", "50", "10", "2027-01-01" };
 
         [Fact]
-        public void WriteNatecCardWritesBlock0AndAnswersWithoutLeadingZeros()
+        public async Task WriteNatecCardWritesBlock0AndAnswersWithoutLeadingZeros()
         {
             StubCard.Put(1, 2, 0, 0);
-            Assert.Equal("{\"code\":200,\"data\":\"42\"}", card.WriteNatecCard("0042").Result);
+            Assert.Equal("{\"code\":200,\"data\":\"42\"}", await card.WriteNatecCard("0042"));
             Assert.Equal("0042", Encoding.ASCII.GetString(StubCard.Block(0), 0, 4));
 
             StubCard.Remove();
-            Assert.Equal("{\"code\":888,\"data\":\"0042\"}", card.WriteNatecCard("0042").Result);
+            Assert.Equal("{\"code\":888,\"data\":\"0042\"}", await card.WriteNatecCard("0042"));
         }
 
         [Fact]
-        public void ReadNatecCardAnswersTheSerialOnTheNamedPortOrCom1()
+        public async Task ReadNatecCardAnswersTheSerialOnTheNamedPortOrCom1()
         {
             StubCard.Put(1, 2, 0, 0);
-            Assert.Equal("{\"cardNumber\":\"513\"}", card.ReadNatecCard("COM3").Result);
+            Assert.Equal("{\"cardNumber\":\"513\"}", await card.ReadNatecCard("COM3"));
             Assert.Equal(3, NatecCard.Instance.PCOM);
 
-            card.ReadNatecCard("COM11").Wait();
+            await card.ReadNatecCard("COM11");
             Assert.Equal(1, NatecCard.Instance.PCOM);
 
             StubCard.Remove();
-            Assert.Equal("{\"cardNumber\":\"0\"}", card.ReadNatecCard("COM3").Result);
+            Assert.Equal("{\"cardNumber\":\"0\"}", await card.ReadNatecCard("COM3"));
         }
 
         [Fact]
-        public void PrintNatecCardAnswersTheCardNumber()
+        public async Task PrintNatecCardAnswersTheCardNumber()
         {
             StubCard.Put(1, 2, 0, 0);
-            Assert.Equal("{\"code\":200,\"data\":\"1001\"}", card.PrintNatecCard(Print).Result);
+            Assert.Equal("{\"code\":200,\"data\":\"1001\"}", await card.PrintNatecCard(Print));
         }
 
         [Fact]
-        public void NatecCardCshPrintPrintsTheCardFace()
+        public async Task NatecCardCshPrintPrintsTheCardFace()
         {
             StubCard.Put(1, 2, 0, 0);
-            Assert.Equal("", card.NatecCardCshPrint(Print).Result);
+            Assert.Equal("", await card.NatecCardCshPrint(Print));
 
             string[] face = StubCard.Text("printout.txt").Split('\n');
             Assert.Equal("25 13 会员卡号：1001", face[0]);
@@ -54,10 +55,10 @@ namespace Card.Tests
         }
 
         [Fact]
-        public void ADiscountAddsItsLineAndMovesTheDueDateDown()
+        public async Task ADiscountAddsItsLineAndMovesTheDueDateDown()
         {
             StubCard.Put(1, 2, 0, 0);
-            card.NatecCardCshPrint(new object[] { "1001", "5", "50", "10", "2027-01-01" }).Wait();
+            await card.NatecCardCshPrint(new object[] { "1001", "5", "50", "10", "2027-01-01" });
 
             string[] face = StubCard.Text("printout.txt").Split('\n');
             Assert.Equal("25 97 含房费专用金额：5", face[3]);

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Card.Tests
@@ -9,17 +10,17 @@ namespace Card.Tests
         private readonly NSDCard nsd = NSDCard.Instance;
 
         [Fact]
-        public void ReadCardForNSDAnswersTheCardAndItsBalanceFromTheCrm()
+        public async Task ReadCardForNSDAnswersTheCardAndItsBalanceFromTheCrm()
         {
             StubCard.Put(1, 2, 0, 0);
             StubCard.Write("crm.txt", "1001 5.00\n513 88.20\n");
-            Assert.Equal("{\"cardNumber\":\"513\",\"cardBalance\":\"88.20\"}", new Card().readCardForNSD("S01").Result);
+            Assert.Equal("{\"cardNumber\":\"513\",\"cardBalance\":\"88.20\"}", await new Card().readCardForNSD("S01"));
             Assert.Equal("{\"cardNumber\":\"513                 \"}", nsd.payAndRetund("S01"));
 
             StubCard.Write("crm.txt", "1001 5.00\n");
-            Assert.Equal("", new Card().readCardForNSD("S01").Result);
+            Assert.Equal("", await new Card().readCardForNSD("S01"));
             StubCard.Remove();
-            Assert.Equal("", new Card().readCardForNSD("S01").Result);
+            Assert.Equal("", await new Card().readCardForNSD("S01"));
         }
 
         [Fact]

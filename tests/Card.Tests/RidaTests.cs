@@ -12,28 +12,23 @@ namespace Card.Tests
     {
         private readonly Card card = new Card();
 
-        private string Call(Task<object> call)
+        [Fact]
+        public async Task OpenReadsTheCardAndCloseStopsTheReader()
         {
-            return call.Result.ToString();
+            StubCard.Put(1, 2, 3, 4);
+            Assert.Equal("{\"code\":200,\"data\":\"1001\"}", await card.WriteCard("1001"));
+
+            Assert.Equal("1", await card.RFCardOpen());
+            Assert.Equal("{\"cardNumber\":\"1001\"}", await card.ReadCard(""));
+            Assert.Equal(true, await card.RFCardClose());
+            Assert.Equal("", await card.ReadCard(""));
         }
 
         [Fact]
-        public void OpenReadsTheCardAndCloseStopsTheReader()
+        public async Task WriteCardKeepsTheNumberInSector1AndAnswersItWithoutLeadingZeros()
         {
             StubCard.Put(1, 2, 3, 4);
-            Assert.Equal("{\"code\":200,\"data\":\"1001\"}", Call(card.WriteCard("1001")));
-
-            Assert.Equal("1", Call(card.RFCardOpen()));
-            Assert.Equal("{\"cardNumber\":\"1001\"}", Call(card.ReadCard("")));
-            Assert.Equal("True", Call(card.RFCardClose()));
-            Assert.Equal("", Call(card.ReadCard("")));
-        }
-
-        [Fact]
-        public void WriteCardKeepsTheNumberInSector1AndAnswersItWithoutLeadingZeros()
-        {
-            StubCard.Put(1, 2, 3, 4);
-            Assert.Equal("{\"code\":200,\"data\":\"1020\"}", Call(card.WriteCard("001020")));
+            Assert.Equal("{\"code\":200,\"data\":\"1020\"}", await card.WriteCard("001020"));
 
             byte[] expected = new byte[16];
             Encoding.ASCII.GetBytes("001020").CopyTo(expected, 0);
@@ -41,17 +36,17 @@ namespace Card.Tests
         }
 
         [Fact]
-        public void WriteCardWithoutACardAnswers888()
+        public async Task WriteCardWithoutACardAnswers888()
         {
             StubCard.Put(1, 2, 3, 4);
             StubCard.Remove();
-            Assert.Equal("{\"code\":888,\"data\":\"1001\"}", Call(card.WriteCard("1001")));
-            card.RFCardOpen().Wait();
-            Assert.Equal("", Call(card.ReadCard("")));
+            Assert.Equal("{\"code\":888,\"data\":\"1001\"}", await card.WriteCard("1001"));
+            await card.RFCardOpen();
+            Assert.Equal("", await card.ReadCard(""));
         }
 
         [Fact]
-        public void WriteCardWritesACommaListCardAfterCardAsJson()
+        public async Task WriteCardWritesACommaListCardAfterCardAsJson()
         {
             StubCard.Put(1, 2, 3, 4);
             string first = Path.Combine(StubCard.Dir, "first.bin");
@@ -63,8 +58,8 @@ namespace Card.Tests
                 File.WriteAllBytes(Path.Combine(StubCard.Dir, "card.bin"), new byte[] { 5, 6, 7, 8 });
             });
 
-            string result = Call(card.WriteCard("1001,1002"));
-            swap.Wait();
+            string result = (string)await card.WriteCard("1001,1002");
+            await swap;
 
             var json = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(result);
             Assert.Equal(200, json["code"]);
