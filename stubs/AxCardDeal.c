@@ -90,18 +90,12 @@ int M1_WriteValue(intptr_t handle, unsigned char blk, unsigned int value)
 
 int M1_Inc(intptr_t handle, unsigned char blk, unsigned int value)
 {
-    unsigned int v;
-    if (!reader_open(handle) || !card_read_value(blk, &v))
-        return RET_FAIL;
-    return card_write_value(blk, v + value) ? RET_SUCESS : RET_FAIL;
+    return reader_open(handle) && card_add_value(blk, value) ? RET_SUCESS : RET_FAIL;
 }
 
 int M1_Dec(intptr_t handle, unsigned char blk, unsigned int value)
 {
-    unsigned int v;
-    if (!reader_open(handle) || !card_read_value(blk, &v))
-        return RET_FAIL;
-    return card_write_value(blk, v - value) ? RET_SUCESS : RET_FAIL;
+    return reader_open(handle) && card_add_value(blk, 0u - value) ? RET_SUCESS : RET_FAIL;
 }
 
 int M1_Copy(intptr_t handle, unsigned char blkto, unsigned char blkfrom)

@@ -110,4 +110,11 @@ static inline int card_write_value(int blk, unsigned int value)
     return card_write_block(blk, data);
 }
 
+/* Adds delta to a value block; a decrement adds the negated amount, wrapping as 32 bits do. */
+static inline int card_add_value(int blk, unsigned int delta)
+{
+    unsigned int value;
+    return card_read_value(blk, &value) && card_write_value(blk, value + delta);
+}
+
 #endif

@@ -131,18 +131,12 @@ int rf_readval(int icdev, int adr, unsigned long long *value)
 
 int rf_increment(int icdev, int adr, unsigned long long value)
 {
-    unsigned int v;
-    if (!reader_open(icdev) || !card_read_value(adr, &v))
-        return 1;
-    return card_write_value(adr, v + (unsigned int)value) ? 0 : 1;
+    return reader_open(icdev) && card_add_value(adr, (unsigned int)value) ? 0 : 1;
 }
 
 int rf_decrement(int icdev, int adr, unsigned long long value)
 {
-    unsigned int v;
-    if (!reader_open(icdev) || !card_read_value(adr, &v))
-        return 1;
-    return card_write_value(adr, v - (unsigned int)value) ? 0 : 1;
+    return reader_open(icdev) && card_add_value(adr, 0u - (unsigned int)value) ? 0 : 1;
 }
 
 /* Restores the value block into the transfer buffer; the card is left as it is. */
