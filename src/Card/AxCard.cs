@@ -61,6 +61,8 @@ namespace Card
                 Reader.FormatSetName(lowStr);
                 Reader.FormatSetWorkNo(highStr);
                 ret = FormatWriteCard();
+                if (ret != AxCardDealDemoDll.Dll.RETURNCODE.RET_SUCESS)
+                    return false;
             }
             catch (Exception)
             {

@@ -226,7 +226,7 @@ namespace Card
             i = CRW.P_ReWriteTextOut(25, 13, fontStr, 16, px, 0, "会员卡号：" + cardNumber);
             i = CRW.P_ReWriteTextOut(25, 41, fontStr, 16, px, 0, "卡类型： 消费卡");
 
-            i = CRW.P_ReWriteTextOut(25, 69, fontStr, 16, px, 0, "卡内储值余额：" + points);
+            i = CRW.P_ReWriteTextOut(25, 69, fontStr, 16, px, 0, "卡内储值余额：" + balance);
             // An empty or "0" discount leaves out the room-charge line and moves the expiry date
             // up to y=97, so no row is left blank. A null discount takes the else branch and
             // prints the label with nothing after it. Rows are 28 units apart: 13, 41, 69, 97,

@@ -22,6 +22,7 @@ namespace Card.Tests
 
             StubCard.Remove();
             Assert.Equal("", await card.ReadAxCard(""));
+            Assert.Equal("{\"code\":888,\"data\":\"456\"}", await card.WriteAxCard("456"));
         }
 
         [Fact]

@@ -50,6 +50,7 @@ namespace Card.Tests
 
             string[] face = StubCard.Text("printout.txt").Split('\n');
             Assert.Equal("25 13 会员卡号：1001", face[0]);
+            Assert.Equal("25 69 卡内储值余额：50", face[2]);
             Assert.Equal("25 97 金额有效期至：2027-01-01", face[3]);
             Assert.StartsWith("60 210 " + DateTime.Now.ToString("yyyy-MM-dd"), face[4]);
         }
