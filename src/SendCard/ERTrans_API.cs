@@ -18,8 +18,9 @@ namespace SendCard
         {
             public int CardNo;             //卡号
             /// <summary>
-            /// The native side expects 10 characters here.
+            /// The native side expects 10 characters here, inline in the record.
             /// </summary>
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
             public char[] CardName; //[10]             //姓名
             public int CardBalance;		   //卡余额
             public int ChargeTimes;		   //过充计数
@@ -207,7 +208,7 @@ namespace SendCard
         /// ER_SELECT_ERROR=703:选卡错误
         /// </returns>
         [DllImport("ERTrans")]
-        public static extern byte WriteBlockEx(int aSectorNo, int aBlockNo, int pwdType, string Pwd, string BlockData);
+        public static extern int WriteBlockEx(int aSectorNo, int aBlockNo, int pwdType, string Pwd, string BlockData);
 
         /// <summary>
         /// 读Uim卡序列号
