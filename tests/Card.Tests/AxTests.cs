@@ -140,12 +140,15 @@ namespace Card.Tests
             Assert.Equal("01020304", answer);
             Assert.Equal(RETURNCODE.RET_SUCESS, view.iso14443_transceive_silent("0084000008", out answer));
             Assert.Equal("00840000089000", answer);
+            Assert.Equal(RETURNCODE.RET_SUCESS, view.iso14443_transceive("00B0000002", out answer));
+            Assert.Equal("00B00000029000", answer);
             Assert.Equal(RETURNCODE.RET_SUCESS, view.iso14443_halt());
 
             Assert.Equal(RETURNCODE.RET_SUCESS, view.psam_reset(1, out answer));
             Assert.Equal("01020304", answer);
             Assert.Equal(RETURNCODE.RET_SUCESS, view.psam_transceive(1, "00A40000023F00", out answer));
             Assert.Contains("PSAM 接收 : 00A40000023F009000", Log());
+            Assert.Equal("00A40000023F009000", answer);
 
             StubCard.Remove();
             Assert.NotEqual(RETURNCODE.RET_SUCESS, view.iso14443_reset(out answer));

@@ -318,10 +318,10 @@ namespace AxCardDealDemoDll.Dll
             // 11 bytes leave room for a "yyyy-MM-dd" date plus one terminator byte.
             Byte[] Data = new Byte[11];
 
-            // The date is parsed whatever rc is, so a failed call can leave Data zeroed and
-            // DateTime.Parse can then throw before rc is returned.
+            // The date is parsed only when the call succeeds; otherwise it is DateTime.MinValue and
+            // rc tells the caller why.
             rc = AxCardDealApi.FormatGetStat(m_Handle, Data, out _daytotal, out daycount, out sectid, out sectcount);
-            lastdate = DateTime.Parse(System.Text.Encoding.Default.GetString(Data));
+            lastdate = rc == RETURNCODE.RET_SUCESS ? DateTime.Parse(System.Text.Encoding.Default.GetString(Data)) : DateTime.MinValue;
             // Amounts cross the native boundary in cents: 1234 becomes 12.34.
             daytotal = Convert.ToDecimal(_daytotal) / 100;
             return rc;
@@ -344,15 +344,17 @@ namespace AxCardDealDemoDll.Dll
             AxCardDealApi.FormatSetBlackCount(m_Handle, blackcount);
 
         //格式化应用卡的有效期
-        public void FormatGetValidDate(out DateTime startDate, out DateTime endDate)
+        public RETURNCODE FormatGetValidDate(out DateTime startDate, out DateTime endDate)
         {
-            // Each buffer holds a 10-character date and a terminator; the native return code is
-            // ignored and both strings go straight to DateTime.Parse.
+            // Each buffer holds a 10-character date and a terminator; the dates are parsed only
+            // when the call succeeds, otherwise both are DateTime.MinValue.
             Byte[] Data = new byte[11];
             Byte[] Data2 = new Byte[11];
-            AxCardDealApi.FormatGetValidDate(m_Handle, Data, Data2);
-            startDate = DateTime.Parse(System.Text.Encoding.Default.GetString(Data));
-            endDate = DateTime.Parse(System.Text.Encoding.Default.GetString(Data2));
+            RETURNCODE rc = AxCardDealApi.FormatGetValidDate(m_Handle, Data, Data2);
+            bool ok = rc == RETURNCODE.RET_SUCESS;
+            startDate = ok ? DateTime.Parse(System.Text.Encoding.Default.GetString(Data)) : DateTime.MinValue;
+            endDate = ok ? DateTime.Parse(System.Text.Encoding.Default.GetString(Data2)) : DateTime.MinValue;
+            return rc;
         }
 
         //格式化应用卡的每日金额限制
@@ -367,10 +369,8 @@ namespace AxCardDealDemoDll.Dll
         public RETURNCODE FormatGetEWallet(int WalletIndex, out UInt32 Money, out UInt32 Count, Byte[] validDate, out int Batch)
         {
             RETURNCODE rc;
-            Byte[] Data = new byte[11];
-            // The wallet date is read into a local buffer; the caller's validDate array is never
-            // filled.
-            rc = AxCardDealApi.FormatGetEWallet(m_Handle, WalletIndex, out Money, out Count, Data, out Batch);
+            // The wallet date is read into the caller's validDate array.
+            rc = AxCardDealApi.FormatGetEWallet(m_Handle, WalletIndex, out Money, out Count, validDate, out Batch);
 
             return rc;
         }
@@ -535,13 +535,13 @@ namespace AxCardDealDemoDll.Dll
         public RETURNCODE cpu_read_simple_cardno(out string name, out UInt32 logicid, out int cls)
         {
             RETURNCODE rc;
-            // The name buffer is 32 bytes; the decoded string keeps any trailing zero bytes the
-            // native side leaves.
+            // The name buffer is 32 bytes; the trailing zero bytes the native side leaves are cut
+            // from the decoded string.
             Byte[] Data = new Byte[32];
             rc= AxCardDealApi.cpu_read_simple_cardno(m_Handle, Data, out logicid, out cls);
             if (rc == RETURNCODE.RET_SUCESS)
             {
-                name = System.Text.Encoding.Default.GetString(Data);
+                name = System.Text.Encoding.Default.GetString(Data).TrimEnd('\0');
             }
             else
             {

@@ -565,6 +565,7 @@ namespace AxCardDealDemoDll.View
 				{
 					disp.Append(out_temp[i].ToString("X2"));
 				}
+				outstr = disp.ToString(disp.Length - outlen * 2, outlen * 2);
 				disp.Append("\r\n");
 
 				Disp(disp.ToString());
@@ -658,6 +659,7 @@ namespace AxCardDealDemoDll.View
 				{
 					disp.Append(out_temp[i].ToString("X2"));
 				}
+				outstr = disp.ToString(disp.Length - outlen * 2, outlen * 2);
 				disp.Append("\r\n");
 
 				Disp(disp.ToString());
