@@ -32,3 +32,10 @@ int ECQryEx(const char *request, unsigned char *reply)
     memcpy(reply + 172 + 12 - length, balance, length);
     return 0;
 }
+
+/* The checkout's deduction and refund are settled by the CRM itself; the stand-in answers the
+   consume as it answers the query, with the card's number and its account's balance. */
+int ECConsume(const char *request, unsigned char *reply)
+{
+    return ECQryEx(request, reply);
+}

@@ -76,7 +76,7 @@ short rf_authentication(int icdev, int mode, int secnr)
     return ready(icdev) ? 0 : 1;
 }
 
-int rf_authentication_pass(int icdev, int mode, int addr, const unsigned char **pass)
+int rf_authentication_pass(int icdev, int mode, int addr, const unsigned char *pass)
 {
     return ready(icdev) ? 0 : 1;
 }

@@ -87,7 +87,10 @@ namespace Card
             ret = Reader.RequestCard(out CardType, out CardSerial);
 
             if (ret != AxCardDealDemoDll.Dll.RETURNCODE.RET_SUCESS)
+            {
+                EndOp();
                 return "";
+            }
             ret = FormatReadCard();
 
             EndOp();

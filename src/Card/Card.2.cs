@@ -113,7 +113,8 @@ namespace Card
     + "<CommStyle>" + 3 + "</CommStyle>"
     + "<ClockModel>906</ClockModel>"
     + "<ComPort>5</ComPort>"
-    + "<BaudRate>9600</BaudRate>";
+    + "<BaudRate>9600</BaudRate>"
+    + "</ERReader></EastRiver>";
             int ret = SendCard.ERTrans_API.OpenReaderXML(xml);
             if (ret == 1)
                 return "1";

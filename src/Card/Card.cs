@@ -125,7 +125,7 @@ namespace Card
                             {
 
                             }
-                            if (cardNo == card_ReadCard)
+                            if (card_ReadCard == arrCard[i - 1] || cardNo == card_ReadCard)
                             {
                                 isNoCard = true;
                             }

@@ -85,7 +85,7 @@ namespace Card
         [DllImport("mwrf32.dll")]
         public static extern int rf_select(int icdev, UInt64 Snr, ref byte Size);
         [DllImport("mwrf32.dll")]
-        public static extern int rf_authentication_pass(int icdev, Int32 _Mode, int Addr, ref Byte[] passbuff); 
+        public static extern int rf_authentication_pass(int icdev, Int32 _Mode, int Addr, [In] Byte[] passbuff); 
 
         public bool IsComOpen { set { this.isComOpen = value; } get { return isComOpen; } }
         private NSDCard()
@@ -206,7 +206,7 @@ namespace Card
             string jsonvalue = "";
             try
             {
-                state = ECQryEx(strin, str);
+                state = ECConsume(sb.ToString(), str);
                 if (state == 0)
                 {
                     byte[] id = new byte[20];
@@ -385,7 +385,7 @@ namespace Card
             try
             {
                 //密码扇区验证
-                state = NSDCard.rf_authentication_pass(icdev, 0, 4, ref passbuff);//通道密码
+                state = NSDCard.rf_authentication_pass(icdev, 0, 4, passbuff);//通道密码
                 if (state == 0)
                 {
                     isAuthen = true;
@@ -442,7 +442,7 @@ namespace Card
             // 读取卡序列号
             if (!string.IsNullOrEmpty(GetCardNumb()))
             {
-                if (Authentication())
+                if (Authentication(1))
                 {
                     // 写函数的第二个参数“_Adr”指的是块地址
                     state = NSDCard.rf_write(this.icdev, 4, writestring);                 

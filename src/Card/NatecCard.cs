@@ -98,9 +98,13 @@ namespace Card
             int r = CRW.ReadCard(0, 0, cardId, cardKind);
 
             // The card number is the first four bytes of the reader buffer, read as an unsigned
-            // little-endian integer. For example, the bytes 01 02 00 00 give "513".
-            UInt32 card = BitConverter.ToUInt32(cardId, 0);
-            code = card.ToString();
+            // little-endian integer. For example, the bytes 01 02 00 00 give "513". A failed read
+            // (no card) leaves it empty.
+            if (r == 1)
+            {
+                UInt32 card = BitConverter.ToUInt32(cardId, 0);
+                code = card.ToString();
+            }
             readClose();
 
             CardInfo cardinfo = new CardInfo();
@@ -303,6 +307,7 @@ namespace Card
 
                 }
 
+                win32.Close();
             }
 
         }

@@ -39,6 +39,11 @@ namespace Card.Tests
 
             await card.AXCardOpen();
             Assert.True(AxCard.instance.Reader.IsOpen());
+            StubCard.Remove();
+            Assert.Equal("", await card.ReadAxCard(""));
+            Assert.EndsWith("ms", AxCard.instance.Controls.OfType<StatusStrip>().Single().Items[5].Text);
+
+            StubCard.Put(1, 2, 3, 4);
             await card.WriteAxCard("77");
             Assert.Equal("{\"cardNumber\":\"77\"}", await card.ReadAxCard(""));
         }

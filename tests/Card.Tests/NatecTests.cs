@@ -32,7 +32,7 @@ namespace Card.Tests
             Assert.Equal(1, NatecCard.Instance.PCOM);
 
             StubCard.Remove();
-            Assert.Equal("{\"cardNumber\":\"0\"}", await card.ReadNatecCard("COM3"));
+            Assert.Equal("{\"cardNumber\":\"\"}", await card.ReadNatecCard("COM3"));
         }
 
         [Fact]

@@ -50,10 +50,11 @@ namespace Card.Tests
         {
             StubCard.Put(1, 2, 3, 4);
             string first = Path.Combine(StubCard.Dir, "first.bin");
-            // The operator swaps the card while the writer waits for the next one.
+            // The operator swaps the card while the writer waits for the next one, after its
+            // first poll has found the first card still on the reader.
             Task swap = Task.Run(() =>
             {
-                System.Threading.Thread.Sleep(500);
+                System.Threading.Thread.Sleep(1500);
                 File.Move(Path.Combine(StubCard.Dir, "card.bin"), first);
                 File.WriteAllBytes(Path.Combine(StubCard.Dir, "card.bin"), new byte[] { 5, 6, 7, 8 });
             });
