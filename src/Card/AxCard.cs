@@ -36,11 +36,7 @@ namespace Card
         public AxCard()
         {
             this.formatselect = format11Name;
-            AxCardDealDemoDll.View.ICardView v = this;
-            if (v != null)
-            {
-                v.Create();
-            }
+            Create();
         }
 
         public bool WriteCard(String cardNumber)
@@ -100,9 +96,8 @@ namespace Card
                 num = Reader.FormatGetWorkNo();
             }
             // A failed format read leaves both parts empty, so the card number becomes "".
-            string temp = num + name;
             CardInfo card = new CardInfo();
-            card.cardNumber = GetCardNumber(temp);
+            card.cardNumber = GetCardNumber(num + name);
 
             JavaScriptSerializer JsonSer = new JavaScriptSerializer();
             string json = JsonSer.Serialize(card);

@@ -84,11 +84,10 @@ namespace Card
                 bool isNoCard = false;
                 for (int i = 0; i < arrCard.Length; i++)
                 {
-                    string carItem = arrCard[i];
+                    string cardNo = arrCard[i];
                     int outCard_Count = 0;
-                    if (carItem != string.Empty)
+                    if (cardNo != string.Empty)
                     {
-                        string cardNo = carItem;
                         string card_ReadCard = string.Empty;
                         try
                         {

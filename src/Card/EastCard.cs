@@ -73,7 +73,7 @@ namespace Card
             StringBuilder rStr = new StringBuilder(16);
             foreach (char c in str)
             {
-                if (Convert.ToInt32(c) >= Convert.ToInt32('0') && Convert.ToInt32(c) <= Convert.ToInt32('9'))
+                if (c >= '0' && c <= '9')
                     rStr.Append(c);
             }
             return rStr.ToString();
@@ -132,7 +132,7 @@ namespace Card
                     rStr.Append(c);
                 }
             }
-            return rStr.ToString(); ;
+            return rStr.ToString();
         }
     }
 

@@ -7,11 +7,7 @@ namespace Card
     {
         private static readonly string defaultLogFilePath = @"F:\log.txt";
 
-        /// <summary>
-        /// The coalesce falls back to the same field, so the path is always the value of
-        /// defaultLogFilePath.
-        /// </summary>
-        private static string LogFilePath { get { return defaultLogFilePath ?? defaultLogFilePath; } }
+        private static string LogFilePath { get { return defaultLogFilePath; } }
 
         private static readonly bool logEnabled = true;
 

@@ -242,8 +242,7 @@ namespace Card
                 // Passing the first element by ref gives the native call the start of the 64-byte
                 // buffer. The ASCII decode keeps trailing NUL characters in the returned string.
                 state = NSDCard.rf_getver(icdev, ref getverbuff[0]);
-                System.Text.ASCIIEncoding Convert = new ASCIIEncoding();
-                equipmentVer = Convert.GetString(getverbuff);
+                equipmentVer = Encoding.ASCII.GetString(getverbuff);
             }
             catch
             { }
@@ -404,7 +403,7 @@ namespace Card
         public string SelectCard(uint cardnumber)
         {
             string pucSize = string.Empty;
-            byte byteSize = new byte();
+            byte byteSize = 0;
             // 识别发卡器范围内的M1卡
             state = NSDCard.rf_select(icdev, cardnumber, ref byteSize);
             if (state == 0)
@@ -695,7 +694,7 @@ namespace Card
         {
             // The UInt32 amount is widened to UInt64 for the native call, so it is never
             // truncated.
-            state = NSDCard.rf_increment(icdev, Address, Convert.ToUInt64(addValue));
+            state = NSDCard.rf_increment(icdev, Address, addValue);
             if (state == 0)
             { return true; }
             return false;
@@ -703,7 +702,7 @@ namespace Card
 
         public bool EquipmentDeCrement(byte Address, UInt32 deValue)
         {
-            state = NSDCard.rf_decrement(icdev, Address, Convert.ToUInt64(deValue));
+            state = NSDCard.rf_decrement(icdev, Address, deValue);
             if (state == 0)
             {
                 return true;

@@ -109,7 +109,7 @@ namespace Card
 
             CardInfo cardinfo = new CardInfo();
             cardinfo.cardNumber = code;
-            System.Web.Script.Serialization.JavaScriptSerializer javaScriptSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+            JavaScriptSerializer javaScriptSerializer = new JavaScriptSerializer();
             string jsonValue = javaScriptSerializer.Serialize(cardinfo);
             return jsonValue;
         }
@@ -169,8 +169,7 @@ namespace Card
         /// </summary>
         private void clearCard()
         {
-            long bj;
-            bj = CRW.ReWriteEraseCard(dhl); //清卡
+            CRW.ReWriteEraseCard(dhl); //清卡
         }
 
         /// <summary>
@@ -178,9 +177,8 @@ namespace Card
         /// </summary>
         private void clearBuffer()
         {
-            long bj;
-            bj = CRW.P_ReWriteClear();
-            bj = CRW.ReWriteClearBuffer(dhl);
+            CRW.P_ReWriteClear();
+            CRW.ReWriteClearBuffer(dhl);
         }
 
         /// <summary>
@@ -224,28 +222,27 @@ namespace Card
         /// <param name="duedate"></param>
         private void writeBuffer(string cardNumber, string discount, string balance, string points, string duedate)
         {
-            long i;
             int px = 0;
             string fontStr = "幼圆";
-            i = CRW.P_ReWriteTextOut(25, 13, fontStr, 16, px, 0, "会员卡号：" + cardNumber);
-            i = CRW.P_ReWriteTextOut(25, 41, fontStr, 16, px, 0, "卡类型： 消费卡");
+            CRW.P_ReWriteTextOut(25, 13, fontStr, 16, px, 0, "会员卡号：" + cardNumber);
+            CRW.P_ReWriteTextOut(25, 41, fontStr, 16, px, 0, "卡类型： 消费卡");
 
-            i = CRW.P_ReWriteTextOut(25, 69, fontStr, 16, px, 0, "卡内储值余额：" + balance);
+            CRW.P_ReWriteTextOut(25, 69, fontStr, 16, px, 0, "卡内储值余额：" + balance);
             // An empty or "0" discount leaves out the room-charge line and moves the expiry date
             // up to y=97, so no row is left blank. A null discount takes the else branch and
             // prints the label with nothing after it. Rows are 28 units apart: 13, 41, 69, 97,
             // 125.
             if (discount == String.Empty || discount == "0")
             {
-                i = CRW.P_ReWriteTextOut(25, 97, fontStr, 16, px, 0, "金额有效期至：" + duedate);
+                CRW.P_ReWriteTextOut(25, 97, fontStr, 16, px, 0, "金额有效期至：" + duedate);
             }
             else
             {
-                i = CRW.P_ReWriteTextOut(25, 97, fontStr, 16, px, 0, "含房费专用金额：" + discount);
-                i = CRW.P_ReWriteTextOut(25, 125, fontStr, 16, px, 0, "金额有效期至：" + duedate);
+                CRW.P_ReWriteTextOut(25, 97, fontStr, 16, px, 0, "含房费专用金额：" + discount);
+                CRW.P_ReWriteTextOut(25, 125, fontStr, 16, px, 0, "金额有效期至：" + duedate);
             }
-            i = CRW.P_ReWriteTextOut(60, 210, fontStr, 16, px, 0, DateTime.Now.ToString("yyyy-MM-dd HH:mm"));
-            i = CRW.P_ReWritePrint(dhl);
+            CRW.P_ReWriteTextOut(60, 210, fontStr, 16, px, 0, DateTime.Now.ToString("yyyy-MM-dd HH:mm"));
+            CRW.P_ReWritePrint(dhl);
         }
         public void cshPrint()
         {
@@ -264,12 +261,11 @@ namespace Card
         /// </summary>
         private void setPrint()
         {
-            uint mn;
             int px = 0;
             int vx = 240;
             // pPower and cPower are passed by ref, so the device call can overwrite the stored
             // fields.
-            mn = CRW.ReWriteSetPrintMode(dhl, 0, 0, 0, 0, ref this.pPower, ref this.cPower, 0, 0, ref px, ref vx);
+            CRW.ReWriteSetPrintMode(dhl, 0, 0, 0, 0, ref this.pPower, ref this.cPower, 0, 0, ref px, ref vx);
         }
 
         /// <summary>
@@ -295,7 +291,7 @@ namespace Card
                 indexcount = Convert.ToInt32(win32.GetValue("Count").ToString());
                 if (indexcount > 0)
                 {
-                    sthl = Convert.ToString(win32.GetValue("0").ToString());
+                    sthl = win32.GetValue("0").ToString();
                     // The first 22 characters of the registered device string are dropped, and the
                     // rest becomes the name passed to ReWriteConnect. A value shorter than 22
                     // characters makes Remove throw ArgumentOutOfRangeException, which nothing
@@ -317,7 +313,7 @@ namespace Card
         /// </summary>
         private void printCard()
         {
-            long r = CRW.ReWritePrint(dhl);
+            CRW.ReWritePrint(dhl);
         }
 
         /// <summary>

@@ -43,8 +43,7 @@ namespace AxCardDealDemoDll.View
 		{
 			// The concrete reader is held through ICardDealReader, so later code only ever talks
 			// to the interface.
-			AxCardDealDemoDll.Dll.AxCardDealReader pReader = new AxCardDealReader();
-			ICardDealReader pICardDealReader = pReader;
+			ICardDealReader pICardDealReader = new AxCardDealReader();
 
 			if (pICardDealReader.Open() == false)
 			{
