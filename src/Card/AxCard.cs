@@ -110,18 +110,18 @@ namespace Card
         /// </summary>
         private string GetCardNumber(string str)
         {
-            bool isLeft0 = false;
+            bool pastLeadingZeros = false;
             StringBuilder sb=new StringBuilder();
             foreach(char c in str)
             {
                 if (c == '0')
                 {
-                    if(isLeft0)
+                    if(pastLeadingZeros)
                         sb.Append(c);
                 }
                 else
                 {
-                    isLeft0 = true;
+                    pastLeadingZeros = true;
                     sb.Append(c);
                 }
             }

@@ -267,19 +267,19 @@ namespace Card
         /// </summary>
         private string GetCardNumber(string str)
         {
-            bool bBeginChange = false;
+            bool pastLeadingZeros = false;
 
             StringBuilder sb = new StringBuilder();
             foreach (char a in str)
             {
                 if (a == '0')
                 {
-                    if (bBeginChange)
+                    if (pastLeadingZeros)
                         sb.Append(a);
                 }
                 else
                 {
-                    bBeginChange = true;
+                    pastLeadingZeros = true;
                     sb.Append(a);
                 }
             }

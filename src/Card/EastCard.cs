@@ -117,18 +117,18 @@ namespace Card
         /// </summary>
         private string GetCardNumber(string str)
         {
-            bool init = false;
+            bool pastLeadingZeros = false;
             StringBuilder rStr = new StringBuilder();
             foreach (char c in str)
             {
                 if (c == '0')
                 {
-                    if (init)
+                    if (pastLeadingZeros)
                         rStr.Append(c);
                 }
                 else
                 {
-                    init = true;
+                    pastLeadingZeros = true;
                     rStr.Append(c);
                 }
             }
